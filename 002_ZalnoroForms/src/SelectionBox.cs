@@ -152,6 +152,8 @@ namespace Zalnoro.Forms
 			/// </summary>
 			private void SelectionBoxWindow_LostFocus(object sender, EventArgs e)
 			{
+				// Closing takes the focus again, which must not close the window a second time.
+				this.LostFocus -= new EventHandler(SelectionBoxWindow_LostFocus);
 				this.Close();
 			}
 

@@ -56,6 +56,29 @@ namespace Zalnoro.Forms
 		}
 
 		/// <summary>
+		/// Solid triangle centred in size and pointing in dir; its base is two thirds of the smaller
+		/// side and its height half of that, e.g. 12 by 6 in a 20x20 rectangle.
+		/// </summary>
+		public static void DirectionArrow(Graphics e, Color colour, Rectangle size, Direction dir)
+		{
+			int x = size.Left + size.Width / 2;
+			int y = size.Top + size.Height / 2;
+			int r = System.Math.Min(size.Width, size.Height) / 3;
+			Point[] points;
+			if (dir == Direction.Up)
+				points = new Point[] { new Point(x - r, y + r / 2), new Point(x + r, y + r / 2), new Point(x, y - r / 2) };
+			else if (dir == Direction.Down)
+				points = new Point[] { new Point(x - r, y - r / 2), new Point(x + r, y - r / 2), new Point(x, y + r / 2) };
+			else if (dir == Direction.Left)
+				points = new Point[] { new Point(x + r / 2, y - r), new Point(x + r / 2, y + r), new Point(x - r / 2, y) };
+			else
+				points = new Point[] { new Point(x - r / 2, y - r), new Point(x - r / 2, y + r), new Point(x + r / 2, y) };
+			e.SmoothingMode = SmoothingMode.AntiAlias;
+			e.FillPolygon(new SolidBrush(colour), points);
+			e.SmoothingMode = SmoothingMode.None;
+		}
+
+		/// <summary>
 		/// Circular version with shadow and body only; the body is inset 1 pixel and 2 pixels
 		/// narrower so the shadow rim shows.
 		/// </summary>
