@@ -8,7 +8,11 @@ all:
 test: all
 	$(RUNENV) xvfb-run -a -s "$(SCREEN)" dotnet test tests --no-build
 
+# Starts the Dashboard on the display in $$DISPLAY.
+run: all
+	cd build && $(RUNENV) mono dashboard.exe
+
 zalnoro-example: all
 	$(RUNENV) mono 002_ZalnoroForms/example/bin/Debug/ZalnoroExample.exe
 
-.PHONY: all test zalnoro-example
+.PHONY: all test run zalnoro-example

@@ -103,6 +103,11 @@ namespace QuaviLor.Dashboard.UI
 		internal const int EWX_POWEROFF = 0x00000008;
 		internal const int EWX_FORCEIFHUNG = 0x00000010;
 		internal const uint SHTDN_REASON_FLAG_PLANNED = 0x80000000;
+		internal const int WM_SETTINGCHANGE = 0x001A;
+		internal const int WM_DISPLAYCHANGE = 0x007E;
+		// The installer's messages, above the WM_USER + 1 and + 3 that Mono's Windows Forms uses.
+		internal const int NCM_RESTARTDASHBOARD = 0x0400 + 500;
+		internal const int NCM_QUITDASHBOARD = 0x0400 + 501;
 
 		#endregion
 

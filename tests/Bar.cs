@@ -1,0 +1,139 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using QuaviLor.Dashboard;
+using QuaviLor.Dashboard.Components;
+using QuaviLor.Dashboard.Components.Attributes;
+using QuaviLor.Dashboard.UI;
+
+namespace Dashboard.Tests
+{
+	/// <summary>
+	/// Starts the bar as Program does, from this folder: Mono's Application.StartupPath is the
+	/// folder of the process's first argument, which is set here to this folder's dashboard.exe.
+	/// The preferences in use before the tests are put back afterwards.
+	/// </summary>
+	public static class Bar
+	{
+		[DllImport("__Internal")]
+		static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+		public static readonly string Folder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+		public static readonly string Components = Path.Combine(Folder, "Downloaded Components");
+		static readonly string PrefsFile = Path.Combine(PrefsSerializer.PrefsFolder, "Prefs.xml");
+
+		static Bar()
+		{
+			mono_runtime_set_main_args(1, new string[] { Path.Combine(Folder, "dashboard.exe") });
+			Directory.CreateDirectory(Components);
+			if (File.Exists(PrefsFile))
+			{
+				File.Copy(PrefsFile, PrefsFile + ".saved", true);
+				AppDomain.CurrentDomain.DomainUnload += delegate { File.Copy(PrefsFile + ".saved", PrefsFile, true); File.Delete(PrefsFile + ".saved"); };
+			}
+		}
+
+		/// <summary>
+		/// Preferences with these DLLs unpinned (none: no Prefs.xml, as on a first start).
+		/// </summary>
+		public static void SetPrefs(Action<PrefsClass> change, params string[] strarrUnpinned)
+		{
+			File.Delete(PrefsFile);
+			if (change == null && strarrUnpinned.Length == 0)
+				return;
+			PrefsClass pc = new PrefsClass();
+			foreach (string strDLL in strarrUnpinned)
+				pc.igNonePin.AddFeature(strDLL, 100, "Dashboard Component");
+			if (change != null)
+				change(pc);
+			PrefsSerializer.Serialize(ref pc);
+		}
+
+		public static PrefsClass Prefs()
+		{
+			PrefsClass pc = new PrefsClass();
+			PrefsSerializer.Deserialize(ref pc);
+			return pc;
+		}
+
+		public static MainForm Start()
+		{
+			SplashScreen splash = new SplashScreen();
+			splash.Show();
+			MainForm mf = new MainForm(splash);
+			mf.Show();
+			Application.DoEvents();
+			return mf;
+		}
+
+		public static T Field<T>(object o, string strName)
+		{
+			return (T)Ui.Get(o, strName);
+		}
+
+		/// <summary>
+		/// Runs the action; each modal window that opens meanwhile is handed to the next answer,
+		/// which may use it and returns how it closes. Gives the titles of the windows seen.
+		/// </summary>
+		public static ArrayList Modal(Action action, params Func<Form, DialogResult>[] answers)
+		{
+			ArrayList alSeen = new ArrayList();
+			ArrayList alTitles = new ArrayList();
+			Timer t = new Timer();
+			t.Interval = 50;
+			t.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+				{
+					if (f.Modal && !alSeen.Contains(f))
+					{
+						alSeen.Add(f);
+						alTitles.Add(f.Text);
+						f.DialogResult = answers.Length == 0 ? DialogResult.OK : answers[Math.Min(alSeen.Count, answers.Length) - 1](f);
+						break;
+					}
+				}
+			};
+			t.Start();
+			try { action(); }
+			finally { t.Stop(); }
+			return alTitles;
+		}
+
+		public static Probe AddProbe(ComponentContainer ccContainer, string strDLL)
+		{
+			Probe p = new Probe();
+			p.MyFeature = new ItemFeature(strDLL, 100, "Dashboard Component");
+			if (ccContainer is OuterComponentContainer)
+				((OuterComponentContainer)ccContainer).AddComponent(p);
+			else
+				ccContainer.AddComponent(p, true);
+			p.InitializeControl();
+			ComponentControl.alLoadedComponents.Add(p);
+			return p;
+		}
+	}
+
+	/// <summary>
+	/// A component that records what reaches it.
+	/// </summary>
+	[CanSuspend, HasPrefs, ComponentTitle("Probe"), InitialHeight(40)]
+	public class Probe : ComponentControl
+	{
+		public ArrayList alCalls = new ArrayList();
+
+		public override void SuspendComponent() { alCalls.Add("Suspend"); }
+		public override void ResumeComponent() { alCalls.Add("Resume"); }
+		public override void ShowPreferences() { alCalls.Add("Preferences"); }
+		public override void ClosingComponent() { alCalls.Add("Closing"); }
+		public override void ReceiveWindowsMessage(int nMessage, int wParam, int lParam) { alCalls.Add(nMessage + "," + wParam + "," + lParam); }
+
+		public override ComponentMessageResult ReceiveComponentMessage(ComponentMessage cm)
+		{
+			alCalls.Add(cm.Title + ":" + cm.Payload);
+			return ComponentMessageResult.Success;
+		}
+	}
+}
