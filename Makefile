@@ -5,8 +5,9 @@ RUNENV = MONO_IOMAP=all
 all:
 	dotnet build Dashboard.slnx
 
+# The tests start the web stand-in on the port that http_proxy names.
 test: all
-	$(RUNENV) xvfb-run -a -s "$(SCREEN)" dotnet test tests --no-build
+	$(RUNENV) http_proxy=http://127.0.0.1:8642/ xvfb-run -a -s "$(SCREEN)" dotnet test tests --no-build
 
 # Starts the Dashboard on the display in $$DISPLAY.
 run: all

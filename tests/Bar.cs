@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using QuaviLor.Dashboard;
@@ -36,12 +38,12 @@ namespace Dashboard.Tests
 		}
 
 		/// <summary>
-		/// Preferences with these DLLs unpinned (none: no Prefs.xml, as on a first start).
+		/// Preferences with these DLLs unpinned (null: no Prefs.xml, as on a first start).
 		/// </summary>
 		public static void SetPrefs(Action<PrefsClass> change, params string[] strarrUnpinned)
 		{
 			File.Delete(PrefsFile);
-			if (change == null && strarrUnpinned.Length == 0)
+			if (strarrUnpinned == null)
 				return;
 			PrefsClass pc = new PrefsClass();
 			foreach (string strDLL in strarrUnpinned)
@@ -102,9 +104,9 @@ namespace Dashboard.Tests
 			return alTitles;
 		}
 
-		public static Probe AddProbe(ComponentContainer ccContainer, string strDLL)
+		public static Probe AddProbe(ComponentContainer ccContainer, string strDLL, Probe p = null)
 		{
-			Probe p = new Probe();
+			p = p ?? new Probe();
 			p.MyFeature = new ItemFeature(strDLL, 100, "Dashboard Component");
 			if (ccContainer is OuterComponentContainer)
 				((OuterComponentContainer)ccContainer).AddComponent(p);
@@ -113,6 +115,44 @@ namespace Dashboard.Tests
 			p.InitializeControl();
 			ComponentControl.alLoadedComponents.Add(p);
 			return p;
+		}
+	}
+
+	/// <summary>
+	/// The web stand-in, stubs/webproxy.py, serving the files under web/ here on the port that
+	/// http_proxy names.
+	/// </summary>
+	public static class Web
+	{
+		static readonly string Folder = Path.Combine(Bar.Folder, "web");
+
+		static Web()
+		{
+			int nPort = new Uri(Environment.GetEnvironmentVariable("http_proxy")).Port;
+			ProcessStartInfo psi = new ProcessStartInfo("python3", "webproxy.py web " + nPort);
+			psi.WorkingDirectory = Bar.Folder;
+			psi.UseShellExecute = false;
+			Process pProxy = Process.Start(psi);
+			AppDomain.CurrentDomain.DomainUnload += delegate { pProxy.Kill(); };
+			for (int i = 0; i < 100; i++)
+			{
+				try { new TcpClient("127.0.0.1", nPort).Close(); return; }
+				catch (SocketException) { System.Threading.Thread.Sleep(50); }
+			}
+		}
+
+		/// <summary>
+		/// Serves the text at the address; null takes it away.
+		/// </summary>
+		public static void Serve(string strUrl, string strText)
+		{
+			Uri u = new Uri(strUrl);
+			string strFile = Path.Combine(Folder, u.Host + u.AbsolutePath);
+			Directory.CreateDirectory(Path.GetDirectoryName(strFile));
+			if (strText == null)
+				File.Delete(strFile);
+			else
+				File.WriteAllText(strFile, strText);
 		}
 	}
 

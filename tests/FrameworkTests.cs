@@ -40,7 +40,7 @@ namespace Dashboard.Tests
 		[Fact]
 		public void AThemeThatCannotBeReadRestartsDashboardOnTheDefault()
 		{
-			Bar.SetPrefs(pc => pc.pnPrefs.strCurrentTheme = "Missing", new string[0]);
+			Bar.SetPrefs(pc => pc.pnPrefs.strCurrentTheme = "Missing");
 			ThreadExceptionEventHandler teh = (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler), typeof(Program), "Application_ThreadException");
 			Application.ThreadException += teh;
 			MainForm mf = null;
@@ -66,7 +66,7 @@ namespace Dashboard.Tests
 			File.WriteAllText(Path.Combine(Bar.Components, "A.dll"), "");
 			try
 			{
-				Bar.SetPrefs(null);
+				Bar.SetPrefs(null, null);
 				PrefsClass pc = Bar.Prefs();
 				Assert.Equal("Default", pc.pnPrefs.strCurrentTheme);
 				Assert.Equal("Right", pc.pnPrefs.strSide);
@@ -143,7 +143,7 @@ namespace Dashboard.Tests
 		[Fact]
 		public void SendMessageReachesTheComponentThatFindComponentFound()
 		{
-			Bar.SetPrefs(null, new string[0]);
+			Bar.SetPrefs(null);
 			ComponentControl.alLoadedComponents.Clear();
 			Probe p = Bar.AddProbe(new OuterComponentContainer(), "Probe.dll");
 			try

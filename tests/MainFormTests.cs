@@ -40,7 +40,7 @@ namespace Dashboard.Tests
 		public void FirstStartDocksTheBarAndListsWhatFailedToLoad()
 		{
 			File.WriteAllText(Path.Combine(Bar.Components, "Broken.dll"), "not an assembly");
-			Bar.SetPrefs(null);
+			Bar.SetPrefs(null, null);
 			mf = Bar.Start();
 			Rectangle rScreen = Screen.PrimaryScreen.Bounds;
 			Assert.Equal(new Rectangle(rScreen.Right - 156, 0, 156, rScreen.Height), mf.Bounds);
@@ -60,7 +60,7 @@ namespace Dashboard.Tests
 		[Fact]
 		public void UpdateAndAboutEntriesShowTheirMessages()
 		{
-			Bar.SetPrefs(null, new string[0]);
+			Bar.SetPrefs(null);
 			mf = Bar.Start();
 			Assert.Equal(new object[] { "Website Not Available" }, Bar.Modal(() => Menu(0).PerformClick()).ToArray());
 			string strVersion = null;
@@ -71,7 +71,7 @@ namespace Dashboard.Tests
 		[Fact]
 		public void SuspendAllSuspendsEveryComponentAndBack()
 		{
-			Bar.SetPrefs(null, new string[0]);
+			Bar.SetPrefs(null);
 			mf = Bar.Start();
 			Probe p = Bar.AddProbe(Outer, "Probe.dll");
 			Menu(1).PerformClick();
@@ -92,7 +92,7 @@ namespace Dashboard.Tests
 			File.WriteAllText(Path.Combine(strDark, "theme.xml"), File.ReadAllText(Path.Combine(strDark, "theme.xml")).Replace("<FontColor>#102030", "<FontColor>#FF0000"));
 			try
 			{
-				Bar.SetPrefs(null, new string[0]);
+				Bar.SetPrefs(null);
 				mf = Bar.Start();
 				Probe p = Bar.AddProbe(Outer, "Probe.dll");
 				Bar.Modal(() => Menu(3).PerformClick(), f =>
@@ -117,7 +117,7 @@ namespace Dashboard.Tests
 		[Fact]
 		public void SwitchSideMovesTheBarAndSavesIt()
 		{
-			Bar.SetPrefs(null, new string[0]);
+			Bar.SetPrefs(null);
 			mf = Bar.Start();
 			Menu(4).PerformClick();
 			Assert.Equal(0, mf.Left);
@@ -130,7 +130,7 @@ namespace Dashboard.Tests
 		[Fact]
 		public void ProgramPreferencesAreSavedAndAppliedAtOnce()
 		{
-			Bar.SetPrefs(pc => pc.pnPrefs.strCurrentTheme = "Default", new string[0]);
+			Bar.SetPrefs(pc => pc.pnPrefs.strCurrentTheme = "Default");
 			mf = Bar.Start();
 			Func<Form, DialogResult> answer = f =>
 			{
@@ -176,7 +176,7 @@ namespace Dashboard.Tests
 		[Fact]
 		public void ExitAndTheCloseButtonEndTheBar()
 		{
-			Bar.SetPrefs(null, new string[0]);
+			Bar.SetPrefs(null);
 			mf = Bar.Start();
 			Menu(11).PerformClick();
 			Assert.True(mf.IsDisposed);
@@ -188,7 +188,7 @@ namespace Dashboard.Tests
 		[Fact]
 		public void MinimizeAndAutoHideHideTheBarUntilTheTrayIconIsClicked()
 		{
-			Bar.SetPrefs(pc => pc.pnPrefs.AutoHide = true, new string[0]);
+			Bar.SetPrefs(pc => pc.pnPrefs.AutoHide = true);
 			mf = Bar.Start();
 			Ui.Call(Bar.Field<Control>(mf, "button3"), "OnClick", EventArgs.Empty);
 			Assert.False(mf.Visible);
@@ -242,12 +242,15 @@ namespace Dashboard.Tests
 		public void InstallMessagesLoadTheLastUnpinnedFeatureQuitAndReachComponents()
 		{
 			File.WriteAllText(Path.Combine(Bar.Components, "Broken.dll"), "not an assembly");
-			Bar.SetPrefs(null, new string[0]);
+			Bar.SetPrefs(null);
 			mf = Bar.Start();
 			Probe p = Bar.AddProbe(Outer, "Probe.dll");
 			mf.RegisterWindowsMessageNotification(0xC123);
 			Ui.Call(mf, "WndProc", Msg(0xC123, 2, 3));
 			Assert.Equal(new object[] { 0xC123 + ",2,3" }, p.alCalls.ToArray());
+			Bar.SetPrefs(null, "Broken.dll", "Channel9.dll");
+			Assert.Equal(new object[] { "Install Done" }, Bar.Modal(() => Ui.Call(mf, "WndProc", Msg(MainForm.NCM_RESTARTDASHBOARD, 0, 0))).ToArray());
+			Assert.Equal("Channel9.dll", ((ComponentControl)Outer.Controls[1]).MyFeature.DLLName);
 			Bar.SetPrefs(null, "Missing.dll", "Broken.dll");
 			Ui.Call(mf, "WndProc", Msg(MainForm.NCM_RESTARTDASHBOARD, 0, 0));
 			ArrayList alIgnored = Bar.Field<ArrayList>(mf, "alIgnoredComponents");
@@ -261,7 +264,7 @@ namespace Dashboard.Tests
 		{
 			string strVersion = new Uri(ConfigurationManager.AppSettings["UpdateUrl"]).LocalPath;
 			File.WriteAllText(strVersion, "9.1.0.0\n");
-			Bar.SetPrefs(pc => pc.pnPrefs.CheckForUpdates = true, new string[0]);
+			Bar.SetPrefs(pc => pc.pnPrefs.CheckForUpdates = true);
 			ArrayList alTitles = Bar.Modal(() => mf = Bar.Start());
 			Assert.Equal(new object[] { "Dashboard Update" }, alTitles.ToArray());
 			File.WriteAllText(strVersion, typeof(MainForm).Assembly.GetName().Version.ToString());

@@ -15,6 +15,8 @@ namespace QuaviLor.Dashboard.Components
 
 		public ComponentForm()
 		{
+			// Kept at its designed size, so that the size given to CalculateFormLocation holds.
+			this.AutoScale = false;
 			this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
 			this.StartPosition = FormStartPosition.Manual;
 			this.ShowInTaskbar = false;

@@ -229,8 +229,9 @@ namespace QuaviLor.Dashboard.Channel9
 			for (int i = 0; i < labels.Length; i++)
 			{
 				// The icon goes in a 16x16 box at x = 2 on the label's row. The hit tests in
-				// MouseMove and MouseUp must use the same rectangle.
-				if (sl [i] != "nothing")
+				// MouseMove and MouseUp must use the same rectangle. Under Mono, hiding and showing
+				// the labels repaints at once, while CreateUiObjects is still rebuilding both lists.
+				if (labels [i] != null && i < sl.Count && sl [i] != "nothing")
 					e.Graphics.DrawImage (bmpWmp, new Rectangle (2, labels [i].Top, 16, 16), 0, 0, 16, 16, GraphicsUnit.Pixel, attr);
 			}
 		}
@@ -264,7 +265,7 @@ namespace QuaviLor.Dashboard.Channel9
 		private void DispatchClick (string url)
 		{
 			// FindComponent returns -1 when no component with that name is loaded. The two player
-			// components are tried in order.
+			// components are tried in order; with neither loaded the link is launched once, here.
 			int PlayerHandle = FindComponent ("DorviVio.Dashboard.MediaPlayer.WMP");
 			if (PlayerHandle == -1)
 			{
@@ -282,6 +283,7 @@ namespace QuaviLor.Dashboard.Channel9
 					{
 						MessageBox.Show ("Could not launch the media link.", "Windows Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
 					}
+					return;
 				}
 			}
 
