@@ -16,4 +16,7 @@ run: all
 zalnoro-example: all
 	$(RUNENV) mono 002_ZalnoroForms/example/bin/Debug/ZalnoroExample.exe
 
-.PHONY: all test run zalnoro-example
+itunes-example: all
+	$(RUNENV) mono 004_QuaviLorDashboardiTunesControlle/example/bin/Debug/iTunesExample.exe
+
+.PHONY: all test run zalnoro-example itunes-example
