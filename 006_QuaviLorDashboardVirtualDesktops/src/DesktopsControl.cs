@@ -51,6 +51,31 @@ namespace QuaviLor.Dashboard.VirtualDesktops
 		/// </summary>
 		private System.ComponentModel.IContainer components = null;
 
+		public DesktopsControl()
+		{
+			InitializeComponent();
+
+			// The plain icons mark the other desktops and the _2 set the current one; each hit
+			// rectangle is its icon's place.
+			_1 = LoadIcon("desktop1.ico");
+			_2 = LoadIcon("desktop2.ico");
+			_3 = LoadIcon("desktop3.ico");
+			_4 = LoadIcon("desktop4.ico");
+			_1_2 = LoadIcon("desktop1_2.ico");
+			_2_2 = LoadIcon("desktop2_2.ico");
+			_3_2 = LoadIcon("desktop3_2.ico");
+			_4_2 = LoadIcon("desktop4_2.ico");
+			_r1 = new Rectangle(4, 20, 32, 32);
+			_r2 = new Rectangle(42, 20, 32, 32);
+			_r3 = new Rectangle(80, 20, 32, 32);
+			_r4 = new Rectangle(118, 20, 32, 32);
+		}
+
+		private Icon LoadIcon(string strName)
+		{
+			return new Icon(GetType().Assembly.GetManifestResourceStream("QuaviLor.Dashboard.VirtualDesktops.Images." + strName));
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing && components != null )
