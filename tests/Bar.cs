@@ -15,7 +15,7 @@ namespace Dashboard.Tests
 	/// <summary>
 	/// Starts the bar as Program does, from this folder: Mono's Application.StartupPath is the
 	/// folder of the process's first argument, which is set here to this folder's dashboard.exe.
-	/// The preferences in use before the tests are put back afterwards.
+	/// The preferences in use before the tests, the Slideshow's too, are put back afterwards.
 	/// </summary>
 	public static class Bar
 	{
@@ -30,10 +30,13 @@ namespace Dashboard.Tests
 		{
 			mono_runtime_set_main_args(1, new string[] { Path.Combine(Folder, "dashboard.exe") });
 			Directory.CreateDirectory(Components);
-			if (File.Exists(PrefsFile))
+			foreach (string strFile in new string[] { PrefsFile, Path.Combine(PrefsSerializer.PrefsFolder, "ComponentPrefs/Slideshow.xml") })
 			{
-				File.Copy(PrefsFile, PrefsFile + ".saved", true);
-				AppDomain.CurrentDomain.DomainUnload += delegate { File.Copy(PrefsFile + ".saved", PrefsFile, true); File.Delete(PrefsFile + ".saved"); };
+				if (File.Exists(strFile))
+				{
+					string strSaved = File.ReadAllText(strFile);
+					AppDomain.CurrentDomain.DomainUnload += delegate { File.WriteAllText(strFile, strSaved); };
+				}
 			}
 		}
 

@@ -55,6 +55,7 @@ namespace QuaviLor.Dashboard.Components
 		internal bool bPinned = false;
 		ItemFeature ifMyFeature = null;
 		ThemeClass currentTheme = null;
+		Font fntComponent = null;
 		string strTitle = "";
 		Bitmap bmpIcon = null;
 		MenuItem miSuspend = null;
@@ -81,7 +82,7 @@ namespace QuaviLor.Dashboard.Components
 
 		public Font ComponentFont
 		{
-			get { return new Font(currentTheme.V2FontName, 8.25F); }
+			get { return fntComponent; }
 		}
 
 		/// <summary>
@@ -169,6 +170,7 @@ namespace QuaviLor.Dashboard.Components
 		public virtual void ChangeTheme(string strTheme)
 		{
 			currentTheme = new ThemeClass(strTheme, false);
+			fntComponent = new Font(currentTheme.V2FontName, 8.25F);
 			BackColor = currentTheme.V2MainBackground.GetPixel(0, 0);
 			Invalidate();
 		}
