@@ -1,5 +1,6 @@
 # Builds every part into build/ (dashboard.exe, Themes, Downloaded Components) and runs the tests.
-SCREEN = -screen 0 1280x1024x24
+# -noreset: a server that resets when its last client leaves refuses the next one for a while.
+SCREEN = -screen 0 1280x1024x24 -noreset
 NATIVE = $(CURDIR)/build/native
 RUNENV = MONO_IOMAP=all LD_LIBRARY_PATH=$(NATIVE) LD_PRELOAD=$(NATIVE)/libuser32.so
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using QuaviLor.Dashboard;
 using QuaviLor.Dashboard.Components;
 using QuaviLor.Dashboard.Components.Attributes;
@@ -15,7 +16,8 @@ namespace Dashboard.Tests
 	/// <summary>
 	/// Starts the bar as Program does, from this folder: Mono's Application.StartupPath is the
 	/// folder of the process's first argument, which is set here to this folder's dashboard.exe.
-	/// The preferences in use before the tests, the Slideshow's too, are put back afterwards.
+	/// The files and registry values that the tests touch are put back as they were afterwards,
+	/// and those that were not there are deleted.
 	/// </summary>
 	public static class Bar
 	{
@@ -30,14 +32,66 @@ namespace Dashboard.Tests
 		{
 			mono_runtime_set_main_args(1, new string[] { Path.Combine(Folder, "dashboard.exe") });
 			Directory.CreateDirectory(Components);
-			foreach (string strFile in new string[] { PrefsFile, Path.Combine(PrefsSerializer.PrefsFolder, "ComponentPrefs/Slideshow.xml") })
+			// The files come before their folders.
+			foreach (string strPath in new string[] { PrefsFile, Path.Combine(PrefsSerializer.PrefsFolder, "ComponentPrefs/Slideshow.xml"), Path.GetTempPath() + "channel9.xml", Path.Combine(PrefsSerializer.PrefsFolder, "ComponentPrefs"), PrefsSerializer.PrefsFolder })
 			{
-				if (File.Exists(strFile))
+				string strSaved = File.Exists(strPath) ? File.ReadAllText(strPath) : null;
+				bool bThere = strSaved != null || Directory.Exists(strPath);
+				AppDomain.CurrentDomain.DomainUnload += delegate
 				{
-					string strSaved = File.ReadAllText(strFile);
-					AppDomain.CurrentDomain.DomainUnload += delegate { File.WriteAllText(strFile, strSaved); };
-				}
+					if (strSaved != null)
+						File.WriteAllText(strPath, strSaved);
+					else if (!bThere && Directory.Exists(strPath))
+						Directory.Delete(strPath, true);
+					else if (!bThere && File.Exists(strPath))
+						File.Delete(strPath);
+				};
 			}
+			Keep(Registry.ClassesRoot, "http\\shell\\open\\command", "");
+			Keep(Registry.CurrentUser, "Software\\Microsoft\\Windows\\CurrentVersion\\Run", "Dashboard2");
+		}
+
+		/// <summary>
+		/// Puts the value back afterwards, or deletes the first key of the path that was not there.
+		/// </summary>
+		static void Keep(RegistryKey rkRoot, string strKey, string strValue)
+		{
+			string[] strarrKeys = strKey.Split('\\');
+			string strMissing = null;
+			for (int i = 1; i <= strarrKeys.Length && strMissing == null; i++)
+			{
+				RegistryKey rk = rkRoot.OpenSubKey(String.Join("\\", strarrKeys, 0, i));
+				if (rk == null)
+					strMissing = String.Join("\\", strarrKeys, 0, i);
+				else
+					rk.Close();
+			}
+			object oSaved = strMissing == null ? rkRoot.OpenSubKey(strKey).GetValue(strValue) : null;
+			AppDomain.CurrentDomain.DomainUnload += delegate
+			{
+				if (strMissing != null)
+				{
+					rkRoot.DeleteSubKeyTree(strMissing, false);
+					return;
+				}
+				RegistryKey rk = rkRoot.OpenSubKey(strKey, true);
+				if (oSaved == null)
+					rk.DeleteValue(strValue, false);
+				else
+					rk.SetValue(strValue, oSaved);
+				rk.Flush();
+				rk.Close();
+			};
+		}
+
+		/// <summary>
+		/// Ends the process unless it has ended already.
+		/// </summary>
+		public static void End(Process p)
+		{
+			try { p.Kill(); }
+			catch (InvalidOperationException) { }
+			catch (System.ComponentModel.Win32Exception) { }
 		}
 
 		/// <summary>
@@ -136,8 +190,8 @@ namespace Dashboard.Tests
 			psi.WorkingDirectory = Bar.Folder;
 			psi.UseShellExecute = false;
 			Process pProxy = Process.Start(psi);
-			AppDomain.CurrentDomain.DomainUnload += delegate { pProxy.Kill(); };
-			for (int i = 0; i < 100; i++)
+			AppDomain.CurrentDomain.DomainUnload += delegate { Bar.End(pProxy); };
+			for (int i = 0; i < 400; i++)
 			{
 				try { new TcpClient("127.0.0.1", nPort).Close(); return; }
 				catch (SocketException) { System.Threading.Thread.Sleep(50); }

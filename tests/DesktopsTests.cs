@@ -36,7 +36,7 @@ namespace Dashboard.Tests
 			if (mf != null && !mf.IsDisposed)
 				mf.Close();
 			foreach (Process p in alApps)
-				p.Kill();
+				Bar.End(p);
 		}
 
 		static IntPtr Window(string strTitle)
@@ -55,14 +55,34 @@ namespace Dashboard.Tests
 
 		static bool Shown(string strTitle)
 		{
-			return IsWindowVisible(Window(strTitle));
+			IntPtr hWindow = Window(strTitle);
+			return hWindow != IntPtr.Zero && IsWindowVisible(hWindow);
+		}
+
+		/// <summary>
+		/// Waits, 20 seconds at most, until each window is shown or hidden as asked (a title
+		/// starting with ! is to be hidden); fails with what it saw.
+		/// </summary>
+		static void AssertWindows(params string[] strarrTitles)
+		{
+			string strSeen = null;
+			for (DateTime dtEnd = DateTime.Now.AddSeconds(20); strSeen != "" && DateTime.Now < dtEnd; Thread.Sleep(50))
+			{
+				Application.DoEvents();
+				strSeen = "";
+				foreach (string strTitle in strarrTitles)
+				{
+					if (Shown(strTitle.TrimStart('!')) == strTitle.StartsWith("!"))
+						strSeen += "'" + strTitle.TrimStart('!') + "' is " + (strTitle.StartsWith("!") ? "shown. " : "hidden. ");
+				}
+			}
+			Assert.True(strSeen == "", strSeen);
 		}
 
 		void Open(string strTitle)
 		{
 			alApps.Add(Process.Start("xlogo", "-title \"" + strTitle + "\""));
-			for (int i = 0; i < 100 && !Shown(strTitle); i++)
-				Thread.Sleep(50);
+			AssertWindows(strTitle);
 		}
 
 		/// <summary>
@@ -77,7 +97,9 @@ namespace Dashboard.Tests
 			close(fd);
 			try { action(); }
 			finally { dup2(fdSaved, 2); close(fdSaved); }
-			return File.ReadAllText(strFile);
+			string strErr = File.ReadAllText(strFile);
+			File.Delete(strFile);
+			return strErr;
 		}
 
 		[Fact]
@@ -94,23 +116,22 @@ namespace Dashboard.Tests
 			Assert.NotEqual(bmp.GetPixel(20, 36), bmp.GetPixel(58, 36));
 			Assert.Equal(bmp.GetPixel(58, 36), bmp.GetPixel(134, 36));
 			Ui.Call(dc, "OnMouseUp", Ui.Mouse(50, 30));
-			Assert.False(Shown("First") || Shown("Second"));
-			Assert.True(Shown("   ") && Shown("Codename: Dashboard"));
+			AssertWindows("!First", "!Second", "   ", "Codename: Dashboard");
 			Open("Third");
 			Ui.Call(dc, "OnMouseUp", Ui.Mouse(10, 30));
-			Assert.True(Shown("First") && Shown("Second") && !Shown("Third"));
+			AssertWindows("First", "Second", "!Third");
 			Ui.Call(dc, "ShowDesktop", 5);
-			Assert.True(Shown("First") && Shown("Second") && !Shown("Third"));
+			AssertWindows("First", "Second", "!Third");
 			Ui.Call(dc, "OnMouseUp", Ui.Mouse(50, 30));
-			Assert.True(!Shown("First") && !Shown("Second") && Shown("Third"));
+			AssertWindows("!First", "!Second", "Third");
 			Bar.Field<ContextMenu>(dc, "thisComponentMenu").MenuItems[0].PerformClick();
-			Assert.True(Shown("First") && Shown("Second") && Shown("Third"));
+			AssertWindows("First", "Second", "Third");
 			for (int i = 1; i <= 4; i++)
 				Assert.Empty(Bar.Field<ArrayList>(dc, "alDesktop" + i));
 			Ui.Call(dc, "OnMouseUp", Ui.Mouse(90, 30));
-			Assert.False(Shown("Third"));
+			AssertWindows("!Third");
 			mf.Close();
-			Assert.True(Shown("First") && Shown("Second") && Shown("Third"));
+			AssertWindows("First", "Second", "Third");
 		}
 
 		[Theory]

@@ -16,12 +16,15 @@ namespace Dashboard.Tests
 	{
 		/// <summary>
 		/// Kills the Dashboards that the code under test started, and says how many there were.
+		/// A restart may start itself again from its real path and end (Program.Main), so this
+		/// waits, 20 seconds at most, for the first, then until none is left.
 		/// </summary>
 		static int KillStartedDashboards()
 		{
 			int nKilled = 0;
-			for (DateTime dtEnd = DateTime.Now.AddSeconds(2); DateTime.Now < dtEnd; Thread.Sleep(50))
+			for (DateTime dtEnd = DateTime.Now.AddSeconds(20); DateTime.Now < dtEnd; Thread.Sleep(50))
 			{
+				int nFound = 0;
 				foreach (string strProc in Directory.GetDirectories("/proc"))
 				{
 					string strCommand = "";
@@ -29,10 +32,14 @@ namespace Dashboard.Tests
 					catch (Exception) { }
 					if (strCommand.Contains("dashboard.exe\0/waitforit"))
 					{
-						Process.GetProcessById(Convert.ToInt32(Path.GetFileName(strProc))).Kill();
-						nKilled++;
+						nFound++;
+						try { Bar.End(Process.GetProcessById(Convert.ToInt32(Path.GetFileName(strProc)))); }
+						catch (ArgumentException) { }
 					}
 				}
+				nKilled += nFound;
+				if (nKilled > 0 && nFound == 0)
+					break;
 			}
 			return nKilled;
 		}
