@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Configuration;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -186,6 +187,26 @@ namespace Dashboard.Tests
 		}
 
 		[Fact]
+		public void ExitAfterALoadFailureEndsTheProgramWithoutAnError()
+		{
+			File.WriteAllText(Path.Combine(Bar.Components, "Broken.dll"), "not an assembly");
+			Bar.SetPrefs(null, "Broken.dll");
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "dashboard.exe");
+			psi.WorkingDirectory = Bar.Folder;
+			psi.UseShellExecute = false;
+			psi.RedirectStandardError = true;
+			Process p = Process.Start(psi);
+			// The close button, 16 pixels square at 136, 2 in the bar, is clicked until the bar ends.
+			for (int i = 0; i < 60 && !p.WaitForExit(500); i++)
+				Process.Start("xdotool", "mousemove " + (Screen.PrimaryScreen.Bounds.Right - 12) + " 10 click 1").WaitForExit();
+			Bar.End(p);
+			p.WaitForExit();
+			// Mono may print that it could not set the X locale modifiers, and nothing worse.
+			Assert.DoesNotContain("Exception", p.StandardError.ReadToEnd());
+			Assert.Equal(0, p.ExitCode);
+		}
+
+		[Fact]
 		public void MinimizeAndAutoHideHideTheBarUntilTheTrayIconIsClicked()
 		{
 			Bar.SetPrefs(pc => pc.pnPrefs.AutoHide = true);
@@ -250,6 +271,9 @@ namespace Dashboard.Tests
 			Assert.Equal(new object[] { 0xC123 + ",2,3" }, p.alCalls.ToArray());
 			Bar.SetPrefs(null, "Broken.dll", "Channel9.dll");
 			Assert.Equal(new object[] { "Install Done" }, Bar.Modal(() => Ui.Call(mf, "WndProc", Msg(MainForm.NCM_RESTARTDASHBOARD, 0, 0))).ToArray());
+			int nListed = -1;
+			Bar.Modal(() => Ui.Call(mf, "IgnoreIcon_BalloonClick", new NotifyIconEx(), EventArgs.Empty), f => { nListed = Bar.Field<ListView>(f, "listView1").Items.Count; return DialogResult.OK; });
+			Assert.Equal(0, nListed);
 			Assert.Equal("Channel9.dll", ((ComponentControl)Outer.Controls[1]).MyFeature.DLLName);
 			Bar.SetPrefs(null, "Missing.dll", "Broken.dll");
 			Ui.Call(mf, "WndProc", Msg(MainForm.NCM_RESTARTDASHBOARD, 0, 0));

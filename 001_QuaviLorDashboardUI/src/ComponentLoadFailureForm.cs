@@ -26,8 +26,10 @@ namespace QuaviLor.Dashboard.UI
 			{
 				alIgnoredComponents = value;
 				listView1.Items.Clear();
+				// A successful install leaves a null entry in MainForm's list.
 				foreach (AssemblyIgnoreLoad ail in value)
-					listView1.Items.Add(new ListViewItem(new string[] { ail.DLLName, ail.Reason }));
+					if (ail != null)
+						listView1.Items.Add(new ListViewItem(new string[] { ail.DLLName, ail.Reason }));
 			}
 		}
 

@@ -53,6 +53,8 @@ namespace QuaviLor.Dashboard.UI
 		public void ShowStatus(string strStatus)
 		{
 			label2.Text = strStatus;
+			// Under Mono the labels paint only once the window's events have been handled.
+			Application.DoEvents();
 			Refresh();
 		}
 

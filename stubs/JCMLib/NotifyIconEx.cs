@@ -25,6 +25,9 @@ namespace JCMLib
 		public NotifyIconEx()
 		{
 			CreateIcon();
+			// Windows takes a program's icons out of the tray when it ends; here an icon still
+			// showing when Windows Forms has ended fails in its finalizer, so it goes first.
+			Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
 		}
 
 		public Icon Icon
@@ -61,6 +64,11 @@ namespace JCMLib
 			niIcon = new NotifyIcon();
 			niIcon.Click += new EventHandler(niIcon_Click);
 			niIcon.BalloonTipClicked += new EventHandler(niIcon_BalloonTipClicked);
+		}
+
+		private void Application_ApplicationExit(object sender, EventArgs e)
+		{
+			niIcon.Dispose();
 		}
 
 		private void niIcon_Click(object sender, EventArgs e)
