@@ -58,15 +58,19 @@ namespace Dashboard.Tests
 		{
 			string[] strarrKeys = strKey.Split('\\');
 			string strMissing = null;
+			object oSaved = null;
 			for (int i = 1; i <= strarrKeys.Length && strMissing == null; i++)
 			{
 				RegistryKey rk = rkRoot.OpenSubKey(String.Join("\\", strarrKeys, 0, i));
 				if (rk == null)
 					strMissing = String.Join("\\", strarrKeys, 0, i);
 				else
+				{
+					if (i == strarrKeys.Length)
+						oSaved = rk.GetValue(strValue);
 					rk.Close();
+				}
 			}
-			object oSaved = strMissing == null ? rkRoot.OpenSubKey(strKey).GetValue(strValue) : null;
 			AppDomain.CurrentDomain.DomainUnload += delegate
 			{
 				if (strMissing != null)
