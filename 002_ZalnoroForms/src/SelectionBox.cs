@@ -160,6 +160,7 @@ namespace Zalnoro.Forms
 			private void b_Click(object sender, EventArgs e)
 			{
 				parent.Text = ((Button)sender).Text;
+				this.LostFocus -= new EventHandler(SelectionBoxWindow_LostFocus);
 				this.Close();
 			}
 
