@@ -160,7 +160,16 @@ namespace QuaviLor.Dashboard.Channel9
 				return;
 
 			Channel9Rss brss = new Channel9Rss ();
-			brss.Deserialize (Path.GetTempPath () + "channel9.xml");
+			try
+			{
+				brss.Deserialize (Path.GetTempPath () + "channel9.xml");
+			}
+			catch (InvalidOperationException)
+			{
+				// A feed that is not the expected RSS leaves the current labels as they are, like
+				// a network failure.
+				return;
+			}
 
 			// Get rid of the old gdi objects
 			if (labels != null)
@@ -404,10 +413,15 @@ namespace QuaviLor.Dashboard.Channel9
 			settings.XmlResolver = null;
 			XmlReader xr = XmlReader.Create (sr, settings);
 
-		 	data = (InnerRss) xs.Deserialize (xr);
-
-			xr.Close ();
-			sr.Close ();
+			try
+			{
+				data = (InnerRss) xs.Deserialize (xr);
+			}
+			finally
+			{
+				xr.Close ();
+				sr.Close ();
+			}
 		}
 	}
 
