@@ -90,7 +90,7 @@ namespace Dashboard.Tests
 		}
 
 		[Fact]
-		public void Channel9RefreshFetchesAgainAndKeepsItsListWhenTheFeedIsGone()
+		public void Channel9RefreshFetchesAgainAndKeepsItsListWhenTheFeedIsGoneOrBroken()
 		{
 			Web.Serve(FeedUrl, Feed("Old", 3));
 			ComponentControl c9 = Load("Channel9.dll");
@@ -100,6 +100,10 @@ namespace Dashboard.Tests
 			Web.Serve(FeedUrl, null);
 			Item(c9, "Refresh Feed").PerformClick();
 			Assert.Equal(new string[] { "New 1", "New 2" }, Titles(c9));
+			Web.Serve(FeedUrl, "<html><body>Service unavailable</body></html>");
+			Item(c9, "Refresh Feed").PerformClick();
+			Assert.Equal(new string[] { "New 1", "New 2" }, Titles(c9));
+			Assert.True(Bar.Field<System.Windows.Forms.Timer>(c9, "timer1").Enabled);
 		}
 
 		[Fact]
@@ -228,17 +232,33 @@ namespace Dashboard.Tests
 			AssertNext(cc, Color.Lime);
 		}
 
+		static void ChooseFolder(ComponentControl cc, string strFolder)
+		{
+			Bar.Modal(() => Item(cc, "Preferences...").PerformClick(), f =>
+			{
+				Bar.Field<TextBox>(f, "textBox1").Text = strFolder;
+				return DialogResult.OK;
+			});
+		}
+
 		[Fact]
-		public void SlideshowFailsToLoadOnAMissingFolderAndDefaultsToMyPictures()
+		public void SlideshowSkipsAMissingFolderOrPictureAndDefaultsToMyPictures()
 		{
 			ShowFolder(Path.Combine(Bar.Folder, "no such folder"));
-			Bar.SetPrefs(null, "SlideShow.dll");
-			OuterComponentContainer occ = new OuterComponentContainer();
-			ArrayList alFailed = occ.LoadApp();
-			Assert.Contains("no such folder", ((AssemblyIgnoreLoad)alFailed[0]).Reason);
-			Assert.Empty(occ.Controls);
+			ComponentControl cc = Load("SlideShow.dll");
+			AssertNext(cc, Color.Empty);
+			ChooseFolder(cc, Path.Combine(Bar.Folder, "gone"));
+			Assert.Contains("gone", File.ReadAllText(SlideshowPrefs));
+			string strFolder = Pictures("pictures", "a.bmp", Color.Red, "b.png", Color.Lime);
+			File.WriteAllText(Path.Combine(strFolder, "c.jpg"), "no picture");
+			ChooseFolder(cc, strFolder);
+			AssertNext(cc, Color.Red);
+			AssertNext(cc, Color.Lime);
+			Ui.Call(cc, "timer1_Tick", null, EventArgs.Empty);
+			AssertNext(cc, Color.Red);
+			mf.Close();
 			File.Delete(SlideshowPrefs);
-			occ.LoadApp();
+			Load("SlideShow.dll");
 			Assert.Contains("<DisplayFolder>" + Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + "</DisplayFolder>", File.ReadAllText(SlideshowPrefs));
 		}
 	}

@@ -80,6 +80,7 @@ namespace QuaviLor.Dashboard.SlideShow
 			// The folder is taken and saved however the dialog closes, and the image list is then
 			// rebuilt from it.
 			this.prefs.DisplayFolder = prefs.Folder;
+			prefs.Dispose();
 
 			this.prefs.Serialize();
 
@@ -118,8 +119,11 @@ namespace QuaviLor.Dashboard.SlideShow
 			this.nCurrentIndex = 0;
 			this.slImagePaths.Clear();
 
-			// A missing or inaccessible folder makes GetFiles throw, and the exception leaves this
-			// method.
+			// A folder that is not there (or none, "") leaves the list empty, so the slideshow
+			// waits for another folder in its preferences.
+			if (!Directory.Exists(this.prefs.DisplayFolder))
+				return;
+
 			string [] strarrBitmaps = Directory.GetFiles(this.prefs.DisplayFolder,"*.bmp");
 			string [] strarrGifs	= Directory.GetFiles(this.prefs.DisplayFolder,"*.gif");
 			string [] strarrPngs	= Directory.GetFiles(this.prefs.DisplayFolder,"*.png");
@@ -180,7 +184,15 @@ namespace QuaviLor.Dashboard.SlideShow
 				GC.Collect ();
 			}
 				
-			this.bmpCurrentImage = new Bitmap(this.slImagePaths[this.nCurrentIndex]);
+			// A file that is no longer there or is no picture is skipped, and nothing is shown
+			// until the next tick.
+			try
+			{
+				this.bmpCurrentImage = new Bitmap(this.slImagePaths[this.nCurrentIndex]);
+			}
+			catch (Exception)
+			{
+			}
 			this.nCurrentIndex ++;
 			this.Invalidate();
 		}
@@ -209,15 +221,15 @@ namespace QuaviLor.Dashboard.SlideShow
 				{
 					int i;
 
-					// The image on screen is the one before nCurrentIndex; at 0 that is the last
-					// one, after a wrap.
+					// The image on screen is the one before nCurrentIndex; at 0 no image of the list
+					// has been shown yet, since a wrap happens just before the next load.
 					if ( this.nCurrentIndex == 0 )
-						i = this.slImagePaths.Count-1;
+						i = -1;
 					else
 						i = this.nCurrentIndex-1;
 
 					// A file with no associated program raises Win32Exception, which is ignored.
-					if ( this.slImagePaths.Count > 0 )
+					if ( i >= 0 )
 						Process.Start(this.slImagePaths[i]);
 				}
 				catch (System.ComponentModel.Win32Exception )

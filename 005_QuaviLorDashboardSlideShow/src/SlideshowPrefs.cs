@@ -82,8 +82,14 @@ namespace QuaviLor.Dashboard.SlideShow
 			XmlSerializer serializer = new XmlSerializer(typeof(InnerPrefs));
 			StreamReader reader = new StreamReader(strPath);
 			// Replaces the caller's object, which is why data is passed by ref.
-			data = (InnerPrefs)serializer.Deserialize(reader);
-			reader.Close();
+			try
+			{
+				data = (InnerPrefs)serializer.Deserialize(reader);
+			}
+			finally
+			{
+				reader.Close();
+			}
 		}
 	}
 }
