@@ -863,6 +863,8 @@ namespace QuaviLor.Dashboard.UI
 		/// </summary>
 		private void CreateBackgroundImage()
 		{
+			if( bmpBackground != null )
+				bmpBackground.Dispose();
 			bmpBackground = new Bitmap( this.Width, this.Height );
 			Graphics backgroundGraphics = Graphics.FromImage( bmpBackground );
 			int i;
@@ -874,6 +876,7 @@ namespace QuaviLor.Dashboard.UI
 				}
 				catch( NullReferenceException ) { }
 			}
+			backgroundGraphics.Dispose();
 		}
 
 		private void MainForm_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -894,8 +897,10 @@ namespace QuaviLor.Dashboard.UI
 			}
 			// Two 1 px lines in the theme separator colours, inset 20 px from each side and 10 and
 			// 9 px above the bottom of panel2.
-			e.Graphics.DrawLine( new Pen( currentTheme.V2Sep1 ), new Point( 20, panel2.Height - 10 ), new Point( panel2.Width - 20, panel2.Height - 10 ) );
-			e.Graphics.DrawLine( new Pen( currentTheme.V2Sep2 ), new Point( 20, panel2.Height - 9 ), new Point( panel2.Width - 20, panel2.Height - 9 ) );
+			using( Pen pSep1 = new Pen( currentTheme.V2Sep1 ) )
+				e.Graphics.DrawLine( pSep1, new Point( 20, panel2.Height - 10 ), new Point( panel2.Width - 20, panel2.Height - 10 ) );
+			using( Pen pSep2 = new Pen( currentTheme.V2Sep2 ) )
+				e.Graphics.DrawLine( pSep2, new Point( 20, panel2.Height - 9 ), new Point( panel2.Width - 20, panel2.Height - 9 ) );
 
 		}
 
@@ -906,8 +911,10 @@ namespace QuaviLor.Dashboard.UI
 				MessageBox.Show( "An error occurred with the current theme that Dashboard cannot recover from. Dashboard will now restart with the default theme applied.", "Theme Error", MessageBoxButtons.OK, MessageBoxIcon.Information );
 				throw new DashboardThemeException( "Theme Error" );
 			}
-			e.Graphics.DrawLine( new Pen( currentTheme.V2Sep1 ), new Point( 20, 0 ),new Point( panel3.Width - 20, 0 ) );
-			e.Graphics.DrawLine( new Pen( currentTheme.V2Sep2 ), new Point( 20, 1 ),new Point( panel3.Width - 20, 1 ) );
+			using( Pen pSep1 = new Pen( currentTheme.V2Sep1 ) )
+				e.Graphics.DrawLine( pSep1, new Point( 20, 0 ),new Point( panel3.Width - 20, 0 ) );
+			using( Pen pSep2 = new Pen( currentTheme.V2Sep2 ) )
+				e.Graphics.DrawLine( pSep2, new Point( 20, 1 ),new Point( panel3.Width - 20, 1 ) );
 		}
 
 		private void MainForm_Resize(object sender, System.EventArgs e)
@@ -1074,8 +1081,7 @@ namespace QuaviLor.Dashboard.UI
 		{
 			timer1.Stop();
 			this.Hide();
-			// Each hide adds hideIcon_Click to Click again without removing it, so after several
-			// hides a single click runs the handler more than once.
+			// Each hide adds hideIcon_Click to Click, and the click takes it off again.
 			hideIcon.Click +=new EventHandler(this.hideIcon_Click);
 			hideIcon.Icon = hideImage;
 			hideIcon.Visible = true;
@@ -1088,6 +1094,7 @@ namespace QuaviLor.Dashboard.UI
 		private void hideIcon_Click( object sender, System.EventArgs e )
 		{
 			this.Show();
+			hideIcon.Click -=new EventHandler(this.hideIcon_Click);
 			hideIcon.Remove();
 			// Only the primary-screen mode docks again; on another screen the form reappears at
 			// its last position without an appbar reservation.
@@ -1125,8 +1132,7 @@ namespace QuaviLor.Dashboard.UI
 		{
 			timer1.Stop();
 			this.Hide();
-			// The minimize button hides the bar the same way a timer tick does, including the
-			// repeated Click subscription.
+			// The minimize button hides the bar the same way a timer tick does.
 			hideIcon.Click +=new EventHandler(this.hideIcon_Click);
 			hideIcon.Icon = hideImage;
 			hideIcon.Visible = true;
