@@ -100,8 +100,11 @@ namespace Zalnoro.Forms
 			format.LineAlignment = StringAlignment.Center;
 
 			// The text alpha follows opacity, e.g. 0.5 gives 127, so text fades with the body.
-			e.Graphics.DrawString(Text, Font, new SolidBrush(Color.FromArgb((int)(this.Opacity*255), ForeColor)), new Rectangle(3, 3, Width - 7, Height - 7),
+			SolidBrush brush = new SolidBrush(Color.FromArgb((int)(this.Opacity*255), ForeColor));
+			e.Graphics.DrawString(Text, Font, brush, new Rectangle(3, 3, Width - 7, Height - 7),
 				format);		
+			brush.Dispose();
+			format.Dispose();
 		}
 
 		protected override void Dispose( bool disposing )
@@ -112,6 +115,7 @@ namespace Zalnoro.Forms
 				{
 					components.Dispose();
 				}
+				timer.Dispose();
 			}
 			base.Dispose( disposing );
 		}

@@ -72,8 +72,11 @@ namespace Zalnoro.Forms
 
 			// The 3 pixel inset keeps text inside the highlight band; for a 20x20 button the text
 			// box is 13x13 starting at (3,3).
-			e.Graphics.DrawString(Text, Font, new SolidBrush(ForeColor), new Rectangle(3, 3, Width - 7, Height - 7),
+			SolidBrush brush = new SolidBrush(ForeColor);
+			e.Graphics.DrawString(Text, Font, brush, new Rectangle(3, 3, Width - 7, Height - 7),
 				format);		
+			brush.Dispose();
+			format.Dispose();
 		}
 
 		protected override void Dispose( bool disposing )

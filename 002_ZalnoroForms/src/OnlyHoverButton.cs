@@ -80,10 +80,13 @@ namespace Zalnoro.Forms
 			format.Alignment = alignement;
 			format.LineAlignment = StringAlignment.Center;
 
-			// Text starts 20 pixels from the left, leaving room at the left edge, while the width
-			// still subtracts only 7.
-			e.Graphics.DrawString(Text, Font, new SolidBrush(ForeColor), new Rectangle(20, 3, Width - 7, Height - 7),
+			// Text starts 20 pixels from the left, leaving room at the left edge, and ends 7
+			// pixels short of the right edge.
+			SolidBrush brush = new SolidBrush(ForeColor);
+			e.Graphics.DrawString(Text, Font, brush, new Rectangle(20, 3, Width - 27, Height - 7),
 				format);		
+			brush.Dispose();
+			format.Dispose();
 		}
 
 		protected override void Dispose( bool disposing )

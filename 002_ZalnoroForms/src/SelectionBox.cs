@@ -174,9 +174,9 @@ namespace Zalnoro.Forms
 			{
 				base.OnVisibleChanged (e);
 				// Each time the window is shown it starts invisible and the timer fades it in at
-				// 0.15 per 50 ms, about 350 ms.
+				// 0.15 per 50 ms, about 350 ms; hiding or closing it stops the timer.
 				Opacity = 0;
-				timer.Enabled = true;
+				timer.Enabled = Visible;
 			}
 
 			private void timer_Tick(object sender, EventArgs e)

@@ -25,12 +25,18 @@ namespace Zalnoro.Forms
 			// the top.
 			brush = new LinearGradientBrush(new Rectangle(size.Left, size.Top, size.Width, size.Height), Color.Black, Color.Transparent, 90f, true);
 			e.FillPath(brush, path);
+			brush.Dispose();
 			// The 30 degree gradient runs from primary to secondary colour across the body.
 			brush = new LinearGradientBrush(new Rectangle(size.Left, size.Top, size.Width, size.Height), primaryColour, secondaryColour, 30f, true);
 			e.FillPath(brush, frontPath);
+			brush.Dispose();
 			// Half-alpha white fading downward gives the glossy highlight over the top.
 			brush = new LinearGradientBrush(new Rectangle(size.Left+3, size.Top+3, size.Width-6, size.Height-6), Color.FromArgb(128, Color.White), Color.Transparent, 90f, true);
 			e.FillPath(brush, highPath);
+			brush.Dispose();
+			path.Dispose();
+			frontPath.Dispose();
+			highPath.Dispose();
 			e.SmoothingMode = SmoothingMode.None;
 		}
 
@@ -48,10 +54,16 @@ namespace Zalnoro.Forms
 			GraphicsPath highPath = GraphicsPaths.RoundedRectangle(new Rectangle(size.Left+3, size.Top+3, size.Width-6, size.Height-6));
 			brush = new LinearGradientBrush(new Rectangle(size.Left, size.Top, size.Width, size.Height), Color.FromArgb((int)(opacity * 255),Color.Black), Color.Transparent, 90f, true);
 			e.FillPath(brush, path);
+			brush.Dispose();
 			brush = new LinearGradientBrush(new Rectangle(size.Left, size.Top, size.Width, size.Height), Color.FromArgb((int)(opacity * 255), primaryColour), Color.FromArgb((int)(opacity * 255), secondaryColour), 30f, true);
 			e.FillPath(brush, frontPath);
+			brush.Dispose();
 			brush = new LinearGradientBrush(new Rectangle(size.Left+3, size.Top+3, size.Width-6, size.Height-6), Color.FromArgb((int)(opacity * 128),Color.White), Color.Transparent, 90f, true);
 			e.FillPath(brush, highPath);
+			brush.Dispose();
+			path.Dispose();
+			frontPath.Dispose();
+			highPath.Dispose();
 			e.SmoothingMode = SmoothingMode.None;
 		}
 
@@ -74,7 +86,8 @@ namespace Zalnoro.Forms
 			else
 				points = new Point[] { new Point(x - r / 2, y - r), new Point(x - r / 2, y + r), new Point(x + r / 2, y) };
 			e.SmoothingMode = SmoothingMode.AntiAlias;
-			e.FillPolygon(new SolidBrush(colour), points);
+			using (SolidBrush brush = new SolidBrush(colour))
+				e.FillPolygon(brush, points);
 			e.SmoothingMode = SmoothingMode.None;
 		}
 
@@ -88,8 +101,10 @@ namespace Zalnoro.Forms
 			e.SmoothingMode = SmoothingMode.AntiAlias;
 			brush = new LinearGradientBrush(new Rectangle(size.Left, size.Top, size.Width, size.Height), Color.Black, Color.Transparent, 90f, true);
 			e.FillEllipse(brush, size.Left, size.Top, size.Width-1, size.Height-1);
+			brush.Dispose();
 			brush = new LinearGradientBrush(new Rectangle(size.Left, size.Top, size.Width, size.Height), primaryColour, secondaryColour, 30f, true);
 			e.FillEllipse(brush, size.Left+1, size.Top+1, size.Width-3, size.Height-3);
+			brush.Dispose();
 			e.SmoothingMode = SmoothingMode.None;
 		}
 	}

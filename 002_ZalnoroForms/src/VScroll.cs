@@ -112,14 +112,16 @@ namespace Zalnoro.Forms {
                 forecolour = primaryColour;
             }
             ThemeGraphics.RoundedButton(e.Graphics, primaryColour, forecolour, new Rectangle(0, 18, Width, Height - 37));
-            // ScaleTransform multiplies into the current transform, so a pressed state narrows
-            // everything drawn after it until ResetTransform.
+            // ScaleTransform multiplies into the current transform, so it is reset after each
+            // pressed button and narrows only that button.
             if (mouseDown == State.UpButton) e.Graphics.ScaleTransform(0.9f, 1.0f);
             ThemeGraphics.CircleButton(e.Graphics, primaryColour, secondaryColour, new Rectangle(0, 0, Width, 20));
             ThemeGraphics.DirectionArrow(e.Graphics, forecolour, new Rectangle(0, 0, Width, 20), Direction.Up);
+            e.Graphics.ResetTransform();
             if (mouseDown == State.DownButton) e.Graphics.ScaleTransform(0.9f, 1.0f);
             ThemeGraphics.CircleButton(e.Graphics, primaryColour, secondaryColour, new Rectangle(0, Height - 21, Width, 20));
             ThemeGraphics.DirectionArrow(e.Graphics, forecolour, new Rectangle(0, Height - 21, Width, 20), Direction.Down);
+            e.Graphics.ResetTransform();
             if (mouseDown != State.None) e.Graphics.ScaleTransform(0.9f, 1.0f);
             // The thumb is drawn only above 60 px, and the same limit decides whether a press can
             // grab it.
@@ -130,7 +132,10 @@ namespace Zalnoro.Forms {
             StringFormat sf = new StringFormat();
             sf.Alignment = StringAlignment.Center;
             sf.LineAlignment = StringAlignment.Center;
-            e.Graphics.DrawString(Text, Font, new SolidBrush(ForeColor), new Rectangle(3, 3, Width - 7, Height - 7), sf);
+            SolidBrush brush = new SolidBrush(ForeColor);
+            e.Graphics.DrawString(Text, Font, brush, new Rectangle(3, 3, Width - 7, Height - 7), sf);
+            brush.Dispose();
+            sf.Dispose();
         }
 
         protected override void Dispose(bool disposing) {
