@@ -73,7 +73,9 @@ namespace QuaviLor.Dashboard.iTunesController
 			if(this.Height > 8)
 				this.Height = 8;
 
-			// Rebuilt on every resize so the gradient spans the current bounds.
+			// Rebuilt on every resize so the gradient spans the current bounds; the old one is freed.
+			if(_backBrush != null)
+				_backBrush.Dispose();
 			_backBrush = new LinearGradientBrush(new Rectangle(0,0,this.Width,this.Height),Color.FromArgb(156,163,176),Color.FromArgb(236,236,238),LinearGradientMode.Vertical);
 		}
 

@@ -80,6 +80,12 @@ namespace QuaviLor.Dashboard.VirtualDesktops
 		{
 			if( disposing && components != null )
 				components.Dispose();
+			// Both events are static, so a removed component would otherwise stay alive and called.
+			if( disposing )
+			{
+				Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
+				AppDomain.CurrentDomain.UnhandledException -= new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+			}
 			base.Dispose( disposing );
 		}
 
