@@ -22,9 +22,9 @@ run: all
 	cd build && $(RUNENV) mono dashboard.exe
 
 zalnoro-example: all
-	$(RUNENV) mono 002_ZalnoroForms/example/bin/Debug/ZalnoroExample.exe
+	$(RUNENV) mono Zalnoro.Forms/example/bin/Debug/ZalnoroExample.exe
 
 itunes-example: all
-	$(RUNENV) mono 004_QuaviLorDashboardiTunesControlle/example/bin/Debug/iTunesExample.exe
+	$(RUNENV) mono QuaviLor.Dashboard.iTunesController/example/bin/Debug/iTunesExample.exe
 
 .PHONY: all test run zalnoro-example itunes-example
