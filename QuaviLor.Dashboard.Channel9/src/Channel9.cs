@@ -247,8 +247,6 @@ namespace QuaviLor.Dashboard.Channel9
 
 		private void Channel9Control_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			bool bTrue = true;
-
 			if (labels == null)
 				return;
 
@@ -256,7 +254,7 @@ namespace QuaviLor.Dashboard.Channel9
 			for (int i = 0; i < labels.Length; i++)
 			{
 				Rectangle r = new Rectangle (2, labels [i].Top, 16, 16);
-				if (r.Contains (new Point (e.X, e.Y)) == bTrue & sl [i] != "nothing")
+				if (r.Contains (new Point (e.X, e.Y)) & sl [i] != "nothing")
 					bIsMediaLabel = true;
 			}
 
@@ -360,15 +358,13 @@ namespace QuaviLor.Dashboard.Channel9
 
 		private void Channel9Control_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			bool bTrue = true;
-
 			if (labels == null)
 				return;
 
 			for (int i = 0; i < labels.Length; i++)
 			{
 				Rectangle r = new Rectangle (2, labels [i].Top, 16, 16);
-				if (r.Contains (new Point (e.X, e.Y)) == bTrue & sl [i] != "nothing")
+				if (r.Contains (new Point (e.X, e.Y)) & sl [i] != "nothing")
 					DispatchClick (sl [i]);
 			}
 		}

@@ -430,7 +430,7 @@ namespace QuaviLor.Dashboard.UI
 					// registration.
 					foreach(int SingleValue in alWndMessages)
 					{
-						if( Convert.ToInt32( SingleValue ) == m.Msg )
+						if( SingleValue == m.Msg )
 						{
 							componentContainer1.BroadcastWindowsMessage( m.Msg, (int)m.WParam, (int)m.LParam );
 							componentContainer2.BroadcastWindowsMessage( m.Msg, (int)m.WParam, (int)m.LParam );
@@ -451,7 +451,7 @@ namespace QuaviLor.Dashboard.UI
 			// 0) for an image 156 wide.
 			Color temp = currentTheme.V2ComponentBackground.GetPixel( currentTheme.V2ComponentBackground.Width / 2, 0 );
 
-			mainMenu = new MELLANOContextMenu(this, temp, SystemColors.ControlLightLight, temp, currentTheme.V2FontColor, new Font( currentTheme.V2FontName, Convert.ToSingle( 8.5 ) ) );
+			mainMenu = new MELLANOContextMenu(this, temp, SystemColors.ControlLightLight, temp, currentTheme.V2FontColor, new Font( currentTheme.V2FontName, 8.5F ) );
 			mainMenu.MenuItems.Add( new MELLANOMenuItem( mainMenu, "Dashboard Update", new System.EventHandler( this.menuItem1_Click) ) );
 			mainMenu.MenuItems.Add( new MELLANOMenuItem( mainMenu, "Suspend All Components", new System.EventHandler( this.menuItem3_Click) ) );
 			mainMenu.MenuItems.Add( new MELLANOMenuItem( mainMenu, "-" ) );
@@ -570,7 +570,7 @@ namespace QuaviLor.Dashboard.UI
 				componentContainer1.SuspendAllComponents();
 				componentContainer2.SuspendAllComponents();
 				outerComponentContainer1.SuspendAllComponents();
-				( ( MELLANOMenuItem )( ( MELLANOMenuItem )mainMenu.MenuItems[ 1 ] ) ).Text = "Resume All Components";
+				mainMenu.MenuItems[ 1 ].Text = "Resume All Components";
 			}
 		}
 		#endregion
@@ -758,7 +758,7 @@ namespace QuaviLor.Dashboard.UI
 			mainMenu.EndColor = SystemColors.ControlLightLight;
 			mainMenu.SideColor = temp2;
 			mainMenu.FontColor = currentTheme.V2FontColor;
-			mainMenu.Font = new Font( currentTheme.V2FontName, Convert.ToSingle( 8.5 ) );
+			mainMenu.Font = new Font( currentTheme.V2FontName, 8.5F );
 			mainMenu.CreateActiveBackground( 20 );
 		}
 

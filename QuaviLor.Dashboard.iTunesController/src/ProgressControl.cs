@@ -47,11 +47,11 @@ namespace QuaviLor.Dashboard.iTunesController
 		{
 			e.Graphics.FillRectangle(_backBrush,0,0,this.Width,this.Height);
 
-			double dVal = (double)_value;
+			double dVal = _value;
 
 			// Value becomes pixels, e.g. 50 on a 200-wide control ends the fill at x = 100.
 			dVal = dVal / 100.0;
-			dVal = dVal * (double)this.Width;
+			dVal = dVal * this.Width;
 
 			int _x = Convert.ToInt32(dVal);
 
@@ -81,11 +81,11 @@ namespace QuaviLor.Dashboard.iTunesController
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			double dVal = (double)e.X;
+			double dVal = e.X;
 
 			// A release at x = 150 on a 200-wide control gives 75; a release outside the control
 			// gives below 0 or above 100.
-			dVal = dVal / (double)this.Width;
+			dVal = dVal / this.Width;
 
 			// Written to the field, then handlers get the new position.
 			_value = Convert.ToInt32(dVal * 100.0);
