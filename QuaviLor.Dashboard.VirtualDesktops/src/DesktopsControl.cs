@@ -40,8 +40,8 @@ namespace QuaviLor.Dashboard.VirtualDesktops
 		public delegate bool EnumWindowsCallback(IntPtr hwnd,IntPtr hUser);
 
 		private int _currentDesktop = 1;
-		Icon _1, _2, _3, _4, _1_2, _2_2, _3_2, _4_2;
-		Rectangle _r1, _r2, _r3, _r4;
+		Icon icoDesktop1, icoDesktop2, icoDesktop3, icoDesktop4, icoDesktop1Current, icoDesktop2Current, icoDesktop3Current, icoDesktop4Current;
+		Rectangle rDesktop1, rDesktop2, rDesktop3, rDesktop4;
 		ArrayList alDesktop1 = new ArrayList();
 		ArrayList alDesktop2 = new ArrayList();
 		ArrayList alDesktop3 = new ArrayList();
@@ -55,20 +55,20 @@ namespace QuaviLor.Dashboard.VirtualDesktops
 		{
 			InitializeComponent();
 
-			// The plain icons mark the other desktops and the _2 set the current one; each hit
+			// The plain icons mark the other desktops and the Current ones the desktop on show; each hit
 			// rectangle is its icon's place.
-			_1 = LoadIcon("desktop1.ico");
-			_2 = LoadIcon("desktop2.ico");
-			_3 = LoadIcon("desktop3.ico");
-			_4 = LoadIcon("desktop4.ico");
-			_1_2 = LoadIcon("desktop1_2.ico");
-			_2_2 = LoadIcon("desktop2_2.ico");
-			_3_2 = LoadIcon("desktop3_2.ico");
-			_4_2 = LoadIcon("desktop4_2.ico");
-			_r1 = new Rectangle(4, 20, 32, 32);
-			_r2 = new Rectangle(42, 20, 32, 32);
-			_r3 = new Rectangle(80, 20, 32, 32);
-			_r4 = new Rectangle(118, 20, 32, 32);
+			icoDesktop1 = LoadIcon("desktop1.ico");
+			icoDesktop2 = LoadIcon("desktop2.ico");
+			icoDesktop3 = LoadIcon("desktop3.ico");
+			icoDesktop4 = LoadIcon("desktop4.ico");
+			icoDesktop1Current = LoadIcon("desktop1_2.ico");
+			icoDesktop2Current = LoadIcon("desktop2_2.ico");
+			icoDesktop3Current = LoadIcon("desktop3_2.ico");
+			icoDesktop4Current = LoadIcon("desktop4_2.ico");
+			rDesktop1 = new Rectangle(4, 20, 32, 32);
+			rDesktop2 = new Rectangle(42, 20, 32, 32);
+			rDesktop3 = new Rectangle(80, 20, 32, 32);
+			rDesktop4 = new Rectangle(118, 20, 32, 32);
 		}
 
 		private Icon LoadIcon(string strName)
@@ -128,39 +128,39 @@ namespace QuaviLor.Dashboard.VirtualDesktops
 			// The current desktop is drawn with its second icon. The icons are spaced 38 pixels
 			// apart.
 			if (_currentDesktop == 1)
-				e.Graphics.DrawIcon (_1_2, 4, 20);
+				e.Graphics.DrawIcon (icoDesktop1Current, 4, 20);
 			else
-				e.Graphics.DrawIcon (_1, 4, 20);
+				e.Graphics.DrawIcon (icoDesktop1, 4, 20);
 
 			if (_currentDesktop == 2)
-				e.Graphics.DrawIcon (_2_2, 42, 20);
+				e.Graphics.DrawIcon (icoDesktop2Current, 42, 20);
 			else
-				e.Graphics.DrawIcon (_2, 42, 20);
+				e.Graphics.DrawIcon (icoDesktop2, 42, 20);
 
 			if (_currentDesktop == 3)
-				e.Graphics.DrawIcon (_3_2, 80, 20);
+				e.Graphics.DrawIcon (icoDesktop3Current, 80, 20);
 			else
-				e.Graphics.DrawIcon (_3, 80, 20);
+				e.Graphics.DrawIcon (icoDesktop3, 80, 20);
 
 			if (_currentDesktop == 4)
-				e.Graphics.DrawIcon (_4_2, 118, 20);
+				e.Graphics.DrawIcon (icoDesktop4Current, 118, 20);
 			else
-				e.Graphics.DrawIcon (_4, 118, 20);
+				e.Graphics.DrawIcon (icoDesktop4, 118, 20);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp (e);
 
-			if (_r1.Contains(new Point(e.X, e.Y)))
+			if (rDesktop1.Contains(new Point(e.X, e.Y)))
 				ShowDesktop(1);
-			if (_r2.Contains(new Point(e.X, e.Y)))
+			if (rDesktop2.Contains(new Point(e.X, e.Y)))
 				ShowDesktop(2);
 
-			if (_r3.Contains(new Point(e.X, e.Y)))
+			if (rDesktop3.Contains(new Point(e.X, e.Y)))
 				ShowDesktop(3);
 
-			if (_r4.Contains(new Point(e.X, e.Y)))
+			if (rDesktop4.Contains(new Point(e.X, e.Y)))
 				ShowDesktop(4);
 
 			Invalidate();
