@@ -30,8 +30,8 @@ namespace Zalnoro.Forms
 			SetStyle(ControlStyles.SupportsTransparentBackColor, true);
 			InitializeComponent();
 
-			this.MouseEnter += new EventHandler(DirectionButton_MouseEnter);
-			this.MouseLeave += new EventHandler(DirectionButton_MouseLeave);
+			this.MouseEnter += new EventHandler(Button_MouseEnter);
+			this.MouseLeave += new EventHandler(Button_MouseLeave);
 			this.MouseDown += new MouseEventHandler(Button_MouseDown);
 			this.MouseUp += new MouseEventHandler(Button_MouseUp);
 			this.Text = "Button";
@@ -112,12 +112,12 @@ namespace Zalnoro.Forms
 		}
 		#endregion
 
-		private void DirectionButton_MouseEnter(object sender, EventArgs e)
+		private void Button_MouseEnter(object sender, EventArgs e)
 		{
 			mouseOver = true;
 			this.Refresh();
 		}
-		private void DirectionButton_MouseLeave(object sender, EventArgs e)
+		private void Button_MouseLeave(object sender, EventArgs e)
 		{
 			mouseOver = false;
 			this.Refresh();

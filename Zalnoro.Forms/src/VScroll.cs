@@ -43,10 +43,10 @@ namespace Zalnoro.Forms {
 
             InitializeComponent();
 
-            MouseEnter += new EventHandler(DirectionButton_MouseEnter);
-            MouseLeave += new EventHandler(DirectionButton_MouseLeave);
-            MouseDown += new MouseEventHandler(Button_MouseDown);
-            MouseUp += new MouseEventHandler(Button_MouseUp);
+            MouseEnter += new EventHandler(VScroll_MouseEnter);
+            MouseLeave += new EventHandler(VScroll_MouseLeave);
+            MouseDown += new MouseEventHandler(VScroll_MouseDown);
+            MouseUp += new MouseEventHandler(VScroll_MouseUp);
             MouseMove += new MouseEventHandler(VScroll_MouseMove);
 
             this.Text = "";
@@ -188,17 +188,17 @@ namespace Zalnoro.Forms {
             Size = new Size(20, 20);
         }
 
-        private void DirectionButton_MouseEnter(object sender, EventArgs e) {
+        private void VScroll_MouseEnter(object sender, EventArgs e) {
             mouseOver = true;
             this.Refresh();
         }
 
-        private void DirectionButton_MouseLeave(object sender, EventArgs e) {
+        private void VScroll_MouseLeave(object sender, EventArgs e) {
             mouseOver = false;
             this.Refresh();
         }
 
-        private void Button_MouseDown(object sender, MouseEventArgs e) {
+        private void VScroll_MouseDown(object sender, MouseEventArgs e) {
             if (e.Button == MouseButtons.Left) {
                 if (e.Y <= 20)
                     mouseDown = State.UpButton;
@@ -244,7 +244,7 @@ namespace Zalnoro.Forms {
         }
 
 
-        private void Button_MouseUp(object sender, MouseEventArgs e) {
+        private void VScroll_MouseUp(object sender, MouseEventArgs e) {
             mouseDown = State.None;
             this.Refresh();
         }
