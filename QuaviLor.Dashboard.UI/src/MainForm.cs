@@ -415,7 +415,7 @@ namespace QuaviLor.Dashboard.UI
 					this.Close();
 					break;
 				#endregion
-				#region WM_SETTINGHANGE
+				#region WM_SETTINGCHANGE
 				case WM_SETTINGCHANGE:
 					 AdjustHeightAndReskin();
 					break;
