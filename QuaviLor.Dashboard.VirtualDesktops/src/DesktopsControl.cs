@@ -55,8 +55,8 @@ namespace QuaviLor.Dashboard.VirtualDesktops
 		{
 			InitializeComponent();
 
-			// The plain icons mark the other desktops and the Current ones the desktop on show; each hit
-			// rectangle is its icon's place.
+			// The plain icons mark the other desktops and the Current ones the desktop on show;
+			// each hit rectangle is its icon's place.
 			icoDesktop1 = LoadIcon("desktop1.ico");
 			icoDesktop2 = LoadIcon("desktop2.ico");
 			icoDesktop3 = LoadIcon("desktop3.ico");
